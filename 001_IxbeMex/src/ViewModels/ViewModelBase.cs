@@ -1,0 +1,8 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+
+namespace IxbeMex.ViewModels
+{
+    public class ViewModelBase : ObservableObject
+    {
+    }
+}

@@ -1,0 +1,7 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+
+namespace GeneralUpdater.ViewModels;
+
+public class ViewModelBase : ObservableObject
+{
+}
