@@ -65,14 +65,14 @@ namespace IxbeMex.Helpers
                     }
 
                         
-                    // The extracted binary must be executable before it can be started. This chmod
-                    // process is started and not waited for.
+                    // The extracted binary must be executable before it can be started, so the
+                    // chmod process is waited for.
                     ProcessStartInfo startInfo = new ProcessStartInfo()
                     {
                         FileName = "chmod",
                         ArgumentList = { "+x", patcherPath },
                     };
-                    Process.Start(startInfo);
+                    Process.Start(startInfo).WaitForExit();
                 }
 
                 if (System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(OSPlatform.OSX))

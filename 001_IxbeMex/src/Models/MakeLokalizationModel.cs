@@ -13,7 +13,7 @@ namespace IxbeMex.Models
         public bool ShowReadMe { get; set; } = true;
         public string GameFolder { get; set; }
 
-        public double PatchLimit { get; set; } = 5e+7; //50 MB
+        public double PatchLimit { get; set; } = 50; //50 MB
         public string Readme {  get; set; }
         public string ExtOriginal {  get; set; } = ".orig";
         public string ExtImport {  get; set; } = ".import";

@@ -12,7 +12,6 @@ using Avalonia.Controls.ApplicationLifetimes;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using GeneralUpdater.Enums;
-using GeneralUpdater.Extensions;
 using GeneralUpdater.Models;
 
 namespace GeneralUpdater.ViewModels;
@@ -91,13 +90,18 @@ public partial class MainWindowViewModel : ViewModelBase
 
     [ObservableProperty]private string _UpdaterVersion = CURRENT_TYPE.ToString();
     
+    /// <summary>
+    /// Základní adresa aktualizačního serveru; proměnná prostředí GENERALUPDATER_SERVER ji může změnit.
+    /// </summary>
+    private static readonly string UpdateServer = Environment.GetEnvironmentVariable("GENERALUPDATER_SERVER") ?? "https://updates.example";
+
     private readonly string versionInfoUrl    = CURRENT_TYPE == InstallTypeWho.Manager
-        ? "https://updates.example/manager/version.json"
-        : "https://updates.example/czmaker/version.json";
+        ? UpdateServer + "/manager/version.json"
+        : UpdateServer + "/czmaker/version.json";
 
     private string _updateUrl           = CURRENT_TYPE == InstallTypeWho.Manager
-        ? "https://updates.example/manager/ManagerUpdateWindows.zip"
-        : "https://updates.example/czmaker/CzMakerUpdateWindows.zip";
+        ? UpdateServer + "/manager/ManagerUpdateWindows.zip"
+        : UpdateServer + "/czmaker/CzMakerUpdateWindows.zip";
 
     private readonly string localPathUpdate =  Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "update.zip"); 
     private readonly string managerPath     = Path.Combine(AppDomain.CurrentDomain.BaseDirectory,  CURRENT_TYPE == InstallTypeWho.Manager ? "CZManagerV3.exe" : "CZMaker.exe");
@@ -212,8 +216,8 @@ public partial class MainWindowViewModel : ViewModelBase
         if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
         {
            _updateUrl = CURRENT_TYPE == InstallTypeWho.Manager
-                ? "https://updates.example/manager/ManagerUpdateLinux.zip"
-                : "https://updates.example/czmaker/CzMakerUpdateLinux.zip";
+                ? UpdateServer + "/manager/ManagerUpdateLinux.zip"
+                : UpdateServer + "/czmaker/CzMakerUpdateLinux.zip";
         }
 
         if (NewVersion > CurrentVersion)
