@@ -25,13 +25,13 @@ namespace IxbeMex
 
         public override void OnFrameworkInitializationCompleted()
         {
+            LogsView = new LogsView();
+            MainWindow = new MainWindow
+            {
+                DataContext = new MainWindowViewModel(),
+            };
             if (ApplicationLifetime is IClassicDesktopStyleApplicationLifetime desktop)
             {
-                LogsView = new LogsView();
-                MainWindow = new MainWindow
-                {
-                    DataContext = new MainWindowViewModel(),
-                };
                 desktop.MainWindow = MainWindow;
             }
 

@@ -14,7 +14,7 @@ namespace IxbeMex.Helpers
         /// <summary>
         /// Soubor s logy (vedle něj je i soubor s projekty).
         /// </summary>
-        public static readonly string log_file = Path.Combine(Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "CZMaker")).FullName, "CZMaker.log");
+        public static readonly string log_file = Path.Combine(Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "CZMaker")).FullName, "CZMaker.log");
 
         /// <summary>
         /// Dočasný adresář (sem se rozbaluje patcher).

@@ -1,20 +1,26 @@
+using CommunityToolkit.Mvvm.ComponentModel;
 using IxbeMex.ViewModels;
 using System.Collections.Generic;
 
 namespace IxbeMex.Models
 {
-    public class MakeLokalizationModel : ViewModelBase
+    public partial class MakeLokalizationModel : ViewModelBase
     {
-        public List<Modd_Task> PreTasks { get; set; } = new List<Modd_Task>();
-        public List<Modd_Task> PostTasks { get; set; } = new List<Modd_Task>();
+        [ObservableProperty]
+        private List<Modd_Task> preTasks = new List<Modd_Task>();
+        [ObservableProperty]
+        private List<Modd_Task> postTasks = new List<Modd_Task>();
         public string ProjectName { get; set; }
-        public string ZipOutput { get; set; }
+        [ObservableProperty]
+        private string zipOutput;
         public string LocalizationVersion { get; set; }
         public bool ShowReadMe { get; set; } = true;
-        public string GameFolder { get; set; }
+        [ObservableProperty]
+        private string gameFolder;
 
         public double PatchLimit { get; set; } = 50; //50 MB
-        public string Readme {  get; set; }
+        [ObservableProperty]
+        private string readme;
         public string ExtOriginal {  get; set; } = ".orig";
         public string ExtImport {  get; set; } = ".import";
         public string ExPatch {  get; set; } = ".delta";

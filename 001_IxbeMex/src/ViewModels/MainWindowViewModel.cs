@@ -1,4 +1,5 @@
 using Avalonia.Platform.Storage;
+using Avalonia.Threading;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using IxbeMex.Enums;
@@ -73,31 +74,29 @@ namespace IxbeMex.ViewModels
         }
 
         /// <summary>
-        /// Změny vlastností projektu mimo okno se ukážou až po novém oznámení vybraného projektu.
+        /// Přepínač volá příkaz dřív, než vazba zapíše ShowLogs; okno se proto ukáže či skryje až po ní.
         /// </summary>
-        private void RefreshSelectedProject()
-        {
-            OnPropertyChanged(nameof(SelectedProject));
-        }
-
         [RelayCommand]
         private void ToggleLogs()
         {
-            try
+            Dispatcher.UIThread.Post(() =>
             {
-                if (ShowLogs)
+                try
                 {
-                    App.LogsView.Show();
+                    if (ShowLogs)
+                    {
+                        App.LogsView.Show();
+                    }
+                    else
+                    {
+                        App.LogsView.Hide();
+                    }
                 }
-                else
+                catch (Exception ex)
                 {
-                    App.LogsView.Hide();
+                    LogWriter.WriteLog(nameof(ToggleLogs), LogLevel.ERROR, ex.Message.ToString());
                 }
-            }
-            catch (Exception ex)
-            {
-                LogWriter.WriteLog(nameof(ToggleLogs), LogLevel.ERROR, ex.Message.ToString());
-            }
+            });
         }
 
         [RelayCommand]
@@ -173,7 +172,6 @@ namespace IxbeMex.ViewModels
                 {
                     SelectedProject.ZipOutput = path;
                 }
-                RefreshSelectedProject();
             }
             catch (Exception ex)
             {
@@ -193,7 +191,6 @@ namespace IxbeMex.ViewModels
                 await dlg.ShowDialog(App.MainWindow);
 
                 SelectedProject.Readme = mdl.ReadMe;
-                RefreshSelectedProject();
             }
             catch (Exception ex)
             {
@@ -219,7 +216,6 @@ namespace IxbeMex.ViewModels
 
                 SelectedProject.PreTasks = mdl.PreTasks.ToList();
                 SelectedProject.PostTasks = mdl.PostTasks.ToList();
-                RefreshSelectedProject();
             }
             catch (Exception ex)
             {
