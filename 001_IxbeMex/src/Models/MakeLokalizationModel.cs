@@ -10,7 +10,8 @@ namespace IxbeMex.Models
         private List<Modd_Task> preTasks = new List<Modd_Task>();
         [ObservableProperty]
         private List<Modd_Task> postTasks = new List<Modd_Task>();
-        public string ProjectName { get; set; }
+        [ObservableProperty]
+        private string projectName;
         [ObservableProperty]
         private string zipOutput;
         public string LocalizationVersion { get; set; }

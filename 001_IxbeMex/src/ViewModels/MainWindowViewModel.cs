@@ -243,7 +243,7 @@ namespace IxbeMex.ViewModels
             {
                 await MessageBoxManager
                     .GetMessageBoxStandard("Vytvoření lokalizace", result.Item2,
-                        ButtonEnum.Ok, result.Item1 ? Icon.Success : Icon.Error, Avalonia.Controls.WindowStartupLocation.CenterOwner)
+                        ButtonEnum.Ok, result.Item1 ? Icon.Success : Icon.Error, windowStartupLocation: Avalonia.Controls.WindowStartupLocation.CenterOwner)
                     .ShowWindowDialogAsync(App.MainWindow);
             }
             catch (Exception ex)

@@ -69,7 +69,7 @@ namespace IxbeMex.ViewModels
             {
                 var boxResult = await MessageBoxManager
                 .GetMessageBoxStandard("Smazání Tasku?", "Opravdu chceš tento task smazat?",
-                    ButtonEnum.YesNo, Icon.Question, WindowStartupLocation.CenterOwner).ShowWindowDialogAsync(App.MainWindow);
+                    ButtonEnum.YesNo, Icon.Question, windowStartupLocation: WindowStartupLocation.CenterOwner).ShowWindowDialogAsync(App.MainWindow);
 
                 if(boxResult == ButtonResult.Yes)
                 {
@@ -91,7 +91,7 @@ namespace IxbeMex.ViewModels
             {
                 var boxResult = await MessageBoxManager
                             .GetMessageBoxStandard("Smazání Tasku?", "Opravdu chceš tento task smazat?",
-                                ButtonEnum.YesNo, Icon.Question, WindowStartupLocation.CenterOwner).ShowWindowDialogAsync(App.MainWindow);
+                                ButtonEnum.YesNo, Icon.Question, windowStartupLocation: WindowStartupLocation.CenterOwner).ShowWindowDialogAsync(App.MainWindow);
 
                 if (boxResult == ButtonResult.Yes)
                 {
