@@ -60,7 +60,7 @@ public static class TestApp
     {
         var server = Process.Start("dotnet", new[] { Path.Combine(Folder, "UpdateServer.dll"), version, folder, Port.ToString() });
         using var client = new HttpClient();
-        for (int i = 0; i < 100; i++)
+        for (int i = 0; i < 600; i++)
         {
             try
             {

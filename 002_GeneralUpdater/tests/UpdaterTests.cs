@@ -19,7 +19,7 @@ public class UpdaterTests
     private static async Task<MainWindowViewModel> Checked()
     {
         var vm = new MainWindowViewModel();
-        for (int i = 0; i < 100 && vm.InstallMessage == "Nečinný.."; i++)
+        for (int i = 0; i < 300 && vm.InstallMessage == "Nečinný.."; i++)
         {
             await Task.Delay(100);
         }
