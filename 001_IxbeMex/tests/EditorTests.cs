@@ -6,7 +6,6 @@ using IxbeMex.Enums;
 using IxbeMex.Models;
 using IxbeMex.ViewModels;
 using IxbeMex.Views;
-using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using TheArtOfDev.HtmlRenderer.Avalonia;

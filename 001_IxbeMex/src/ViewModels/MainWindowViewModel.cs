@@ -157,14 +157,15 @@ namespace IxbeMex.ViewModels
             {
                 if (SelectedProject == null) return;
 
+                bool game = target == "game";
                 var folders = await App.MainWindow.StorageProvider.OpenFolderPickerAsync(new FolderPickerOpenOptions
                 {
-                    Title = target == "game" ? "Modifikovaný adresář hry" : "Cílový adresář lokalizačního balíčku",
+                    Title = game ? "Modifikovaný adresář hry" : "Cílový adresář lokalizačního balíčku",
                 });
                 string path = folders.FirstOrDefault()?.TryGetLocalPath();
                 if (string.IsNullOrEmpty(path)) return;
 
-                if (target == "game")
+                if (game)
                 {
                     SelectedProject.GameFolder = path;
                 }
