@@ -31,5 +31,25 @@ namespace IxbeMex.Tests
             Assert.Equal(new string('F', expected.Length), (string)hash.ComputeFileChecksum(file + ".chybi"));
             Assert.Equal(new string('F', expected.Length), (string)hash.EmptyHash());
         }
+
+        [Fact]
+        public void A_part_of_an_array_sums_as_the_part_alone_and_another_polynomial_leaves_other_objects_alone()
+        {
+            byte[] part = Encoding.ASCII.GetBytes("xx123yy");
+            Assert.Equal(new Hash_Crc32().ComputeChecksum("123"), new Hash_Crc32().ComputeChecksum(part, 2, 3, 0xFFFFFFFF).ToString("X8"));
+            Assert.Equal(new Hash_Crc16().ComputeChecksum("123"), new Hash_Crc16().ComputeChecksum(part, 2, 3, 0).ToString("X4"));
+            Assert.Equal(new Hash_Crc16_CCIT().ComputeChecksum("123"), new Hash_Crc16_CCIT().ComputeChecksum(part, 2, 3, 0xFFFF).ToString("X4"));
+            Assert.Equal(new Hash_Adler32().ComputeChecksum("123"), new Hash_Adler32().ComputeChecksum(part, 2, 3, 1).ToString("X8"));
+
+            var crc16 = new Hash_Crc16();
+            var ccitt = new Hash_Crc16_CCIT();
+            var crc32 = new Hash_Crc32();
+            _ = new Hash_Crc16(0x8408, 0);
+            _ = new Hash_Crc16_CCIT(0x8005, 0xFFFF);
+            _ = new Hash_Crc32(0x82F63B78, 0xFFFFFFFF);
+            Assert.Equal("BB3D", crc16.ComputeChecksum("123456789"));
+            Assert.Equal("29B1", ccitt.ComputeChecksum("123456789"));
+            Assert.Equal("CBF43926", crc32.ComputeChecksum("123456789"));
+        }
     }
 }

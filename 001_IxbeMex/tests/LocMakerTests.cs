@@ -78,6 +78,26 @@ namespace IxbeMex.Tests
         }
 
         [Fact]
+        public async Task A_patch_applied_to_the_wrong_original_fails_with_the_tool_message()
+        {
+            string folder = NewFolder("Patch");
+            byte[] original = new byte[300 * 1024];
+            new Random(5).NextBytes(original);
+            byte[] modified = (byte[])original.Clone();
+            modified[1000] ^= 0x5A;
+            File.WriteAllBytes(Path.Combine(folder, "orig"), original);
+            File.WriteAllBytes(Path.Combine(folder, "mod"), modified);
+            File.WriteAllBytes(Path.Combine(folder, "jiny"), new byte[100 * 1024]);
+            var patcher = new FilePatcher();
+            Assert.True((await patcher.MakePatchAsync(Path.Combine(folder, "orig"), Path.Combine(folder, "mod"), Path.Combine(folder, "delta"))).sucess);
+
+            var applied = await patcher.ApplyPatchAsync(Path.Combine(folder, "jiny"), Path.Combine(folder, "delta"), Path.Combine(folder, "out"));
+
+            Assert.False(applied.success);
+            Assert.StartsWith("xdelta3:", applied.mesage);
+        }
+
+        [Fact]
         public async Task Package_without_a_game_folder_ends_in_an_error_message()
         {
             var project = new MakeLokalizationModel { ProjectName = "Cestina", LocalizationVersion = "1.0", ZipOutput = NewFolder("Vystup") };

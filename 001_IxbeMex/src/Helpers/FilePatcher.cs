@@ -5,7 +5,6 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using IxbeMex.Properties;
-using Avalonia.Threading;
 
 namespace IxbeMex.Helpers
 {
@@ -87,13 +86,13 @@ namespace IxbeMex.Helpers
                         patcherPath = System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\patcher.mac";
                     }
 
-                    // As on Linux, this marks patcherPath executable and is not waited for.
+                    // As on Linux, this marks patcherPath executable and is waited for.
                     ProcessStartInfo startInfo = new ProcessStartInfo()
                     {
                         FileName = "chmod",
                         ArgumentList = { "+x", patcherPath },
                     };
-                    Process.Start(startInfo);
+                    Process.Start(startInfo).WaitForExit();
                 }
             }
             catch (Exception ex)
@@ -244,17 +243,12 @@ namespace IxbeMex.Helpers
                 // With redirected async reads, WaitForExitAsync also waits for both streams to
                 // reach end of file, so every handler call has run before _Success is read.
                 await activeCMD.WaitForExitAsync();
+                if (activeCMD.ExitCode != 0) _Success = false;
 
-
-                // Here success is judged from the tool's text, not its exit code. _Message holds
+                // Here success is judged from the tool's text and its exit code. _Message holds
                 // the last non-blank line received.
                 if (!_Success)
                 {
-                    await Dispatcher.UIThread.InvokeAsync(() =>
-                    {
-                        return;
-                    });
-
                     return (_Success, _Message);
                 }
                 return (_Success, "Soubor " + outfile + " byl úspěšně modifikován.");

@@ -49,9 +49,7 @@ namespace IxbeMex.Helpers
             // result back in continues the sum over the next chunk.
             uint s1 = initialvalue & 0xFFFF;
             uint s2 = (initialvalue >> 16) & 0xFFFF;
-            // length is used as an exclusive end index, not a count. The file caller always passes
-            // index 0, so the two agree there.
-            for (int i = index; i < length; i++)
+            for (int i = index; i < index + length; i++)
             {
                 s1 = (s1 + bytes[i]) % MOD_ADLER;
                 s2 = (s2 + s1) % MOD_ADLER;

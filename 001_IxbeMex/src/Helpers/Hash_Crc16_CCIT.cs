@@ -22,8 +22,7 @@ namespace IxbeMex.Helpers
         }
 
         /// <summary>
-        /// table is static and shared by every instance, so it always holds the polynomial of the
-        /// most recently constructed instance.
+        /// Each instance builds its own table from the given polynomial.
         /// </summary>
         public Hash_Crc16_CCIT(ushort polynomial, ushort initialvalue)
         {
@@ -59,8 +58,7 @@ namespace IxbeMex.Helpers
         public ushort ComputeChecksum(byte[] bytes, int index, int length, ushort initialvalue)
         {
             ushort crc = initialvalue;
-            // length is used as an exclusive end index, not a count.
-            for (int i = index; i < length; ++i)
+            for (int i = index; i < index + length; ++i)
             {
                 // In the MSB-first form, the high byte of the CRC combined with the input byte
                 // selects the table entry.
@@ -195,7 +193,7 @@ namespace IxbeMex.Helpers
         /// </summary>
         private ushort initialvalue = 0xFFFF;
 
-        private static readonly ushort[] table = new ushort[256];
+        private readonly ushort[] table = new ushort[256];
 
         #endregion
     }

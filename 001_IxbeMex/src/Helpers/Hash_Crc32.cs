@@ -22,8 +22,7 @@ namespace IxbeMex.Helpers
         }
 
         /// <summary>
-        /// table is static and shared by every instance, so it always holds the polynomial of the
-        /// most recently constructed instance.
+        /// Each instance builds its own table from the given polynomial.
         /// </summary>
         public Hash_Crc32(uint polynomial, uint initialvalue)
         {
@@ -59,8 +58,7 @@ namespace IxbeMex.Helpers
         public uint ComputeChecksum(byte[] bytes, int index, int length, uint initialvalue)
         {
             uint crc = initialvalue;
-            // length is used as an exclusive end index, not a count.
-            for (int i = index; i < length; ++i)
+            for (int i = index; i < index + length; ++i)
             {
                 byte pos = (byte)(crc & 0xff ^ bytes[i]);
                 crc = ((crc >> 8) & 0x00ffffff) ^ (table[pos]);
@@ -187,7 +185,7 @@ namespace IxbeMex.Helpers
         /// </summary>
         private uint initialvalue = 0xFFFFFFFF;
 
-        private static readonly uint[] table = new uint[256];
+        private readonly uint[] table = new uint[256];
 
         #endregion
     }
