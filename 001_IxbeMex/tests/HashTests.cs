@@ -28,6 +28,8 @@ namespace IxbeMex.Tests
             Assert.Equal(expected, (string)hash.ComputeChecksum(Encoding.ASCII.GetBytes("123456789")));
             Assert.Equal(expected, (string)hash.ComputeChecksum("123456789"));
             Assert.Equal((string)hash.ComputeChecksum(big), (string)hash.ComputeFileChecksum(file));
+            // The running test program is open for execution, so it can only be opened for reading.
+            Assert.Equal((string)hash.ComputeChecksum(File.ReadAllBytes(Environment.ProcessPath)), (string)hash.ComputeFileChecksum(Environment.ProcessPath));
             Assert.Equal(new string('F', expected.Length), (string)hash.ComputeFileChecksum(file + ".chybi"));
             Assert.Equal(new string('F', expected.Length), (string)hash.EmptyHash());
         }

@@ -98,7 +98,7 @@ namespace IxbeMex.Tests
         }
 
         [Fact]
-        public async Task Package_without_a_game_folder_ends_in_an_error_message()
+        public async Task Package_without_a_game_folder_or_with_a_failed_patch_ends_in_an_error_message()
         {
             var project = new MakeLokalizationModel { ProjectName = "Cestina", LocalizationVersion = "1.0", ZipOutput = NewFolder("Vystup") };
 
@@ -106,6 +106,17 @@ namespace IxbeMex.Tests
 
             Assert.False(result.Item1);
             Assert.False(string.IsNullOrEmpty(result.Item2));
+
+            // A big original whose modified file is missing can't be patched.
+            project.GameFolder = NewFolder("Hra");
+            File.WriteAllBytes(Path.Combine(project.GameFolder, "Velky.pak.orig"), new byte[2 * 1024 * 1024]);
+            project.PatchLimit = 1;
+
+            result = await new LocMaker().MakeLocalization(project, new Reports());
+
+            Assert.False(result.Item1);
+            Assert.Contains("nebyl úspěšně vytvořen", result.Item2);
+            Assert.False(File.Exists(Path.Combine(project.ZipOutput, "Cestina_v1.0.zip")));
         }
     }
 }

@@ -71,6 +71,17 @@ public class UpdaterTests
     }
 
     [AvaloniaFact]
+    public async Task Without_the_server_the_window_shows_the_error_and_offers_nothing()
+    {
+        TestApp.InstallMaker();
+
+        var vm = await Checked();
+
+        Assert.Contains($"127.0.0.1:{TestApp.Port}", vm.InstallMessage);
+        Assert.False(vm.IsInstallButtonVisible);
+    }
+
+    [AvaloniaFact]
     public async Task Update_downloads_and_unpacks_the_package_writes_the_version_and_starts_the_maker()
     {
         TestApp.InstallMaker();

@@ -71,12 +71,12 @@ namespace IxbeMex.Helpers
                         FileName = "chmod",
                         ArgumentList = { "+x", patcherPath },
                     };
-                    Process.Start(startInfo).WaitForExit();
+                    using (Process chmod = Process.Start(startInfo)) chmod.WaitForExit();
                 }
 
                 if (System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
                 {
-                    if (!File.Exists(System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\patcher.lnx"))
+                    if (!File.Exists(System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\patcher.mac"))
                     {
                         File.WriteAllBytes(System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\patcher.mac", Properties.Resources.xdelta3_mac);
                         patcherPath = System.Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\patcher.mac";
@@ -92,7 +92,7 @@ namespace IxbeMex.Helpers
                         FileName = "chmod",
                         ArgumentList = { "+x", patcherPath },
                     };
-                    Process.Start(startInfo).WaitForExit();
+                    using (Process chmod = Process.Start(startInfo)) chmod.WaitForExit();
                 }
             }
             catch (Exception ex)
@@ -106,7 +106,8 @@ namespace IxbeMex.Helpers
         /// <summary>
         /// The task completes with the exit code from Exited. This only happens if the caller set
         /// EnableRaisingEvents, and BeginOutputReadLine needs RedirectStandardOutput and
-        /// RedirectStandardError to be true. On failure it returns null, and awaiting null throws.
+        /// RedirectStandardError to be true. On failure it returns a faulted task, so awaiting it throws
+        /// the real error.
         /// </summary>
         public static Task<int> RunProcessAsync(Process process)
         {
@@ -130,7 +131,7 @@ namespace IxbeMex.Helpers
             catch (Exception ex) 
             {
                 LogWriter.WriteLog("RunProcessAsync", LogLevel.ERROR, ex.Message.ToString(), ModuleType.Patcher, "");
-                return null;
+                return Task.FromException<int>(ex);
             }
         }
 

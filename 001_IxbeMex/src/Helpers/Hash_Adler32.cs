@@ -116,7 +116,7 @@ namespace IxbeMex.Helpers
 
                 byte[] buffer = new byte[BUFFER_SIZE];
 
-                FileStream stream = new FileStream(filename, FileMode.Open);
+                FileStream stream = new FileStream(filename, FileMode.Open, FileAccess.Read);
 
                 uint s = 1;
 

@@ -122,7 +122,7 @@ namespace IxbeMex.Helpers
 
                 byte[] buffer = new byte[BUFFER_SIZE];
 
-                FileStream stream = new FileStream(filename, FileMode.Open);
+                FileStream stream = new FileStream(filename, FileMode.Open, FileAccess.Read);
 
                 ushort crc = initialvalue;
 

@@ -122,7 +122,7 @@ namespace IxbeMex.Helpers
             {
                 int BUFFER_SIZE = 4096;
                 byte[] buffer = new byte[BUFFER_SIZE];
-                FileStream stream = new FileStream(filename, FileMode.Open);
+                FileStream stream = new FileStream(filename, FileMode.Open, FileAccess.Read);
                 ushort crc = initialvalue;
                 int readed;
                 while ((readed = stream.Read(buffer, 0, BUFFER_SIZE)) > 0)

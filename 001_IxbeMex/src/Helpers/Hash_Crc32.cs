@@ -122,7 +122,7 @@ namespace IxbeMex.Helpers
             {
                 int BUFFER_SIZE = 4096;
                 byte[] buffer = new byte[BUFFER_SIZE];
-                FileStream stream = new FileStream(filename, FileMode.Open);
+                FileStream stream = new FileStream(filename, FileMode.Open, FileAccess.Read);
                 // crc holds the inverted state so that ~crc gives initialvalue on the first call.
                 // Each later call receives ~crc, which undoes the previous chunk's final
                 // inversion, and the last result is already inverted.

@@ -103,6 +103,10 @@ namespace IxbeMex.Helpers
                             };
                             all_mod_files.Add(file_for_json);
                         }
+                        else
+                        {
+                            return (false, result.Item2);
+                        }
                     }
                     else
                     {

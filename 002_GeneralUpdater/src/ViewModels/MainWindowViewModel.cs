@@ -26,10 +26,10 @@ public partial class MainWindowViewModel : ViewModelBase
     {
         try
         {
-            var client = new HttpClient();
+            using var client = new HttpClient();
 
             // Posíláme GET požadavek a očekáváme ResponseHeadersRead, abychom mohli číst soubor postupně.
-            HttpResponseMessage response = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead);
+            using HttpResponseMessage response = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead);
             response.EnsureSuccessStatusCode(); // Zajistí, že odpověď je úspěšná.
 
             // Získáme celkovou velikost souboru.
@@ -109,7 +109,11 @@ public partial class MainWindowViewModel : ViewModelBase
 
     public MainWindowViewModel()
     {
-        Task.Run(Versions);
+        Task.Run(Versions).ContinueWith(t =>
+        {
+            InstallMessage = t.Exception!.InnerException!.Message;
+            IsInstallButtonVisible = false;
+        }, TaskContinuationOptions.OnlyOnFaulted);
     }
 
     private SemanticVersion? GetFileVersionFromExternalAssembly(string assemblyPath)
@@ -142,11 +146,12 @@ public partial class MainWindowViewModel : ViewModelBase
             IsInstallButtonVisible = false;
             await Task.Delay(5000);
             ExitApplication();
+            return;
         }
         
-        var    client      = new HttpClient();
+        using var    client      = new HttpClient();
         
-        HttpResponseMessage response = await client.GetAsync(versionInfoUrl);
+        using HttpResponseMessage response = await client.GetAsync(versionInfoUrl);
         response.EnsureSuccessStatusCode();
         string versionJson = await response.Content.ReadAsStringAsync();
 
