@@ -63,8 +63,8 @@ namespace IxbeMex.Tests
             var files = json.modd_files.ToDictionary(f => f.name);
             Assert.Equal(new[] { "Data/Fonts/Novy.ttf", "Data/Texty.pak", "menu.txt" }, files.Keys.Order());
             Assert.Equal(InstallType.patch, files["Data/Texty.pak"].installType);
-            Assert.Equal(Funtions.MD5Calculator(Path.Combine(game, "Data", "Texty.pak.orig")), files["Data/Texty.pak"].originalMD5);
-            Assert.Equal(Funtions.MD5Calculator(Path.Combine(game, "Data", "Texty.pak")), files["Data/Texty.pak"].modedMD5);
+            Assert.Equal(Functions.MD5Calculator(Path.Combine(game, "Data", "Texty.pak.orig")), files["Data/Texty.pak"].originalMD5);
+            Assert.Equal(Functions.MD5Calculator(Path.Combine(game, "Data", "Texty.pak")), files["Data/Texty.pak"].modedMD5);
             Assert.Equal(InstallType.insert, files["menu.txt"].installType);
             Assert.Equal("Začít", File.ReadAllText(Path.Combine(unzipped, "menu.txt")));
             Assert.Equal(InstallType.insert, files["Data/Fonts/Novy.ttf"].installType);

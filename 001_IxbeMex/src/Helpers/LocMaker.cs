@@ -57,7 +57,7 @@ namespace IxbeMex.Helpers
                         continue;
                     }
 
-                    string relative_to_game = Funtions.PathRemoveDirectory(file, localization.GameFolder);
+                    string relative_to_game = Functions.PathRemoveDirectory(file, localization.GameFolder);
                     string relative_dirs_to_game = Statics.GetRelativeDir(relative_to_game);
                     string full_target_path = Path.Combine(real_output, relative_to_game);
                     string target_directory = Path.GetDirectoryName(full_target_path);
@@ -89,14 +89,14 @@ namespace IxbeMex.Helpers
                         if (result.Item1 && File.Exists(file_path_source_patch))
                         {
                             File.Move(file_path_source_patch, file_path_dest, true);
-                            string md5Orig = Funtions.MD5Calculator(file);
-                            string md5Mod = Funtions.MD5Calculator(file_path_source_noext);
+                            string md5Orig = Functions.MD5Calculator(file);
+                            string md5Mod = Functions.MD5Calculator(file_path_source_noext);
 
                             Modd_Files file_for_json = new Modd_Files()
                             {
                                 installType = InstallType.patch,
                                 modedMD5 = md5Mod.ToUpper(),
-                                name = Funtions.PathNormalize(relative_dirs_to_game + file_name_noext),
+                                name = Functions.PathNormalize(relative_dirs_to_game + file_name_noext),
                                 originalMD5 = md5Orig.ToUpper(),
                                 optional = false,
                                 priority = priority
@@ -113,13 +113,13 @@ namespace IxbeMex.Helpers
                         progress.Report((true, $"Připravuji soubor pro insert: {relative_dirs_to_game}{file_name_noext}", 55));
                         await Task.Delay(1000);
                         File.Copy(file_path_source_noext, file_path_dest_noext, true);
-                        string md5Mod = Funtions.MD5Calculator(file_path_dest_noext);
+                        string md5Mod = Functions.MD5Calculator(file_path_dest_noext);
 
                         Modd_Files file_for_json = new Modd_Files()
                         {
                             installType = InstallType.insert,
                             modedMD5 = md5Mod.ToUpper(),
-                            name = Funtions.PathNormalize(relative_dirs_to_game + file_name_noext),
+                            name = Functions.PathNormalize(relative_dirs_to_game + file_name_noext),
                             originalMD5 = "",
                             optional = false,
                             priority = priority
@@ -132,7 +132,7 @@ namespace IxbeMex.Helpers
 
                 foreach (var file in files_game_new)
                 {
-                    string relative_to_game = Funtions.PathRemoveDirectory(file, localization.GameFolder);
+                    string relative_to_game = Functions.PathRemoveDirectory(file, localization.GameFolder);
                     string relative_dirs_to_game = Statics.GetRelativeDir(relative_to_game);
                     string full_target_path = Path.Combine(real_output, relative_to_game);
                     string target_directory = Path.GetDirectoryName(full_target_path);
@@ -145,15 +145,15 @@ namespace IxbeMex.Helpers
                         Directory.CreateDirectory(target_directory);
                     }
 
-                    string fileCopy = Funtions.PathRemoveExtension(full_target_path, localization.ExtImport);
-                    File.Copy(Funtions.PathRemoveExtension(file, localization.ExtImport), fileCopy, true);
-                    string md5Mod = Funtions.MD5Calculator(fileCopy);
+                    string fileCopy = Functions.PathRemoveExtension(full_target_path, localization.ExtImport);
+                    File.Copy(Functions.PathRemoveExtension(file, localization.ExtImport), fileCopy, true);
+                    string md5Mod = Functions.MD5Calculator(fileCopy);
 
                     Modd_Files file_for_json = new Modd_Files()
                     {
                         installType = InstallType.insert,
                         modedMD5 = md5Mod.ToUpper(),
-                        name = Funtions.PathNormalize(relative_dirs_to_game + file_name_noext),
+                        name = Functions.PathNormalize(relative_dirs_to_game + file_name_noext),
                         originalMD5 = "",
                         optional = false,
                         priority = priority

@@ -30,7 +30,7 @@ namespace IxbeMex.Helpers
         /// </summary>
         public static string GetRelativeDir(string relativePath)
         {
-            return Funtions.DirectoryCheckLastSlash(Path.GetDirectoryName(relativePath));
+            return Functions.DirectoryCheckLastSlash(Path.GetDirectoryName(relativePath));
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace IxbeMex.Helpers
     /// <summary>
     /// Funkce, které nepatří jiné funkční třídě, ale jako funkce se často používají.
     /// </summary>
-    public static class Funtions
+    public static class Functions
     {
         /// <summary>
         /// Vrací cestu se zpětnými lomítky nahrazenými lomítky.
