@@ -7,7 +7,7 @@ namespace IxbeMex.Helpers
     /// This is an MSB-first CRC-16 with polynomial 0x1021, an initial value of 0xFFFF and no final
     /// XOR. These are the CRC-16/CCITT-FALSE parameters, so ASCII "123456789" gives "29B1".
     /// </summary>
-    public class Hash_Crc16_CCIT
+    public class Hash_Crc16_CCITT
     {
         #region Constants
 
@@ -16,7 +16,7 @@ namespace IxbeMex.Helpers
         #endregion
         #region Constructor
 
-        public Hash_Crc16_CCIT()
+        public Hash_Crc16_CCITT()
         {
             ComputeTable();
         }
@@ -24,7 +24,7 @@ namespace IxbeMex.Helpers
         /// <summary>
         /// Each instance builds its own table from the given polynomial.
         /// </summary>
-        public Hash_Crc16_CCIT(ushort polynomial, ushort initialvalue)
+        public Hash_Crc16_CCITT(ushort polynomial, ushort initialvalue)
         {
             this.polynomial = polynomial;
             this.initialvalue = initialvalue;
