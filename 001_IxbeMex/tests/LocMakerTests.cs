@@ -73,7 +73,7 @@ namespace IxbeMex.Tests
 
             string rebuilt = Path.Combine(unzipped, "Texty.pak.rebuilt");
             var applied = await new FilePatcher().ApplyPatchAsync(Path.Combine(game, "Data", "Texty.pak.orig"), Path.Combine(unzipped, "Data", "Texty.pak.delta"), rebuilt);
-            Assert.True(applied.success, applied.mesage);
+            Assert.True(applied.success, applied.message);
             Assert.Equal(modified, File.ReadAllBytes(rebuilt));
         }
 
@@ -89,12 +89,12 @@ namespace IxbeMex.Tests
             File.WriteAllBytes(Path.Combine(folder, "mod"), modified);
             File.WriteAllBytes(Path.Combine(folder, "jiny"), new byte[100 * 1024]);
             var patcher = new FilePatcher();
-            Assert.True((await patcher.MakePatchAsync(Path.Combine(folder, "orig"), Path.Combine(folder, "mod"), Path.Combine(folder, "delta"))).sucess);
+            Assert.True((await patcher.MakePatchAsync(Path.Combine(folder, "orig"), Path.Combine(folder, "mod"), Path.Combine(folder, "delta"))).success);
 
             var applied = await patcher.ApplyPatchAsync(Path.Combine(folder, "jiny"), Path.Combine(folder, "delta"), Path.Combine(folder, "out"));
 
             Assert.False(applied.success);
-            Assert.StartsWith("xdelta3:", applied.mesage);
+            Assert.StartsWith("xdelta3:", applied.message);
         }
 
         [Fact]

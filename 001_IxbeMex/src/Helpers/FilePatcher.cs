@@ -139,7 +139,7 @@ namespace IxbeMex.Helpers
         /// Vytvoří XDELTA3 patch.
         /// </summary>
         /// <returns></returns>
-        public async Task<(bool sucess, string mesage)> MakePatchAsync(string origfile, string pathfile, string outfile)
+        public async Task<(bool success, string message)> MakePatchAsync(string origfile, string newfile, string outfile)
         {
             try
             {
@@ -150,13 +150,13 @@ namespace IxbeMex.Helpers
                 if (System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(OSPlatform.Windows))
                 {
                     // xdelta3 is called as "-s source target output", which encodes by default:
-                    // origfile is the old file, pathfile the new one, and outfile receives the
+                    // origfile is the old file, newfile the new one, and outfile receives the
                     // patch. ArgumentList quotes each path, so spaces are safe. A null argument
                     // becomes "" so the positions don't shift.
                     startInfo.FileName = patcherPath;
                     startInfo.ArgumentList.Add("-s");
                     startInfo.ArgumentList.Add(origfile ?? "");
-                    startInfo.ArgumentList.Add(pathfile ?? "");
+                    startInfo.ArgumentList.Add(newfile ?? "");
                     startInfo.ArgumentList.Add(outfile ?? "");
                 }
                 else if (System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(OSPlatform.Linux) || System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
@@ -164,7 +164,7 @@ namespace IxbeMex.Helpers
                     startInfo.FileName = patcherPath;
                     startInfo.ArgumentList.Add("-s");
                     startInfo.ArgumentList.Add(origfile ?? "");
-                    startInfo.ArgumentList.Add(pathfile ?? "");
+                    startInfo.ArgumentList.Add(newfile ?? "");
                     startInfo.ArgumentList.Add(outfile ?? "");
                 }
 
@@ -194,10 +194,10 @@ namespace IxbeMex.Helpers
         /// Aplikuje XDELTA3 patch pro soubor
         /// </summary>
         /// <param name="filename">Původní soubor (text)</param>
-        /// <param name="pathfile">Patch soubor</param>
+        /// <param name="patchfile">Patch soubor</param>
         /// <param name="outfile">Cílový soubor (text)</param>
         /// <returns></returns>
-        public async Task<(bool success, string mesage)> ApplyPatchAsync(string filename, string pathfile, string outfile)
+        public async Task<(bool success, string message)> ApplyPatchAsync(string filename, string patchfile, string outfile)
         {
             _Success = true;
             using (Process activeCMD = new Process())
@@ -213,11 +213,11 @@ namespace IxbeMex.Helpers
                 {
                     startInfo.FileName = patcherPath;
                     // "-d -s source patch output" decodes: it rebuilds outfile from filename and
-                    // the patch in pathfile.
+                    // the patch in patchfile.
                     startInfo.ArgumentList.Add("-d");
                     startInfo.ArgumentList.Add("-s");
                     startInfo.ArgumentList.Add(filename ?? "");
-                    startInfo.ArgumentList.Add(pathfile ?? "");
+                    startInfo.ArgumentList.Add(patchfile ?? "");
                     startInfo.ArgumentList.Add(outfile ?? "");
                 }
                 else if (System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(OSPlatform.Linux) || System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(OSPlatform.OSX))
@@ -226,7 +226,7 @@ namespace IxbeMex.Helpers
                     startInfo.ArgumentList.Add("-d");
                     startInfo.ArgumentList.Add("-s");
                     startInfo.ArgumentList.Add(filename ?? "");
-                    startInfo.ArgumentList.Add(pathfile ?? "");
+                    startInfo.ArgumentList.Add(patchfile ?? "");
                     startInfo.ArgumentList.Add(outfile ?? "");
                 }
 
