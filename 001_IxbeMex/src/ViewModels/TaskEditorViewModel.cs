@@ -43,7 +43,7 @@ namespace IxbeMex.ViewModels
         }
 
         [RelayCommand]
-        private async void OpenDocs()
+        private void OpenDocs()
         {
             Statics.OpenUrl(Statics.cz_maker_docs);
         }
@@ -58,7 +58,7 @@ namespace IxbeMex.ViewModels
                 source = "c:/Windows",
                 target = "./Ahoj",
                 comment = "ReTask"
-            }); ;
+            });
         }
 
         [RelayCommand]
@@ -123,7 +123,7 @@ namespace IxbeMex.ViewModels
 
                 if(i != -1)
                 {
-                    PostTasks[i] = mdl?.Task;
+                    PostTasks[i] = mdl.Task;
                 }
             }
             catch (Exception ex)
@@ -150,7 +150,7 @@ namespace IxbeMex.ViewModels
 
                 if (i != -1)
                 {
-                    PreTasks[i] = mdl?.task;
+                    PreTasks[i] = mdl.Task;
                 }
             }
             catch (Exception ex)
