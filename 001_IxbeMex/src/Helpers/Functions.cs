@@ -1,5 +1,4 @@
 using IxbeMex.Enums;
-using Projektanker.Icons.Avalonia;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -40,12 +39,11 @@ namespace IxbeMex.Helpers
             // "C:\game\data\a.txt" with dir "C:\game" becomes "data/a.txt".
             ndir = DirectoryCheckLastSlash(ndir);
 
-            string nfilepath2 = nfilepath;
             // The prefix is removed only when it starts at index 0. Otherwise the normalized path
             // comes back whole.
-            if (ndir.Length > 0 && nfilepath2.IndexOf(ndir) == 0) nfilepath2 = nfilepath2.Substring(ndir.Length);
+            if (ndir.Length > 0 && nfilepath.IndexOf(ndir) == 0) nfilepath = nfilepath.Substring(ndir.Length);
 
-            return nfilepath2;
+            return nfilepath;
         }
 
         /// <summary>

@@ -62,7 +62,7 @@ namespace IxbeMex.Helpers
             {
                 // In the MSB-first form, the high byte of the CRC combined with the input byte
                 // selects the table entry.
-                byte pos = (byte)((crc >> 8) ^ ((byte)0xff & bytes[i]));
+                byte pos = (byte)((crc >> 8) ^ bytes[i]);
                 // The ushort cast drops the bits shifted out above bit 15.
                 crc = (ushort)((crc << 8) ^ (table[pos]));
             }
@@ -79,7 +79,7 @@ namespace IxbeMex.Helpers
             ushort crc = initialvalue;
             for (int i = 0; i < bytes.Length; ++i)
             {
-                byte pos = (byte)((crc >> 8) ^ ((byte)0xff & bytes[i]));
+                byte pos = (byte)((crc >> 8) ^ bytes[i]);
                 crc = (ushort)((crc << 8) ^ (table[pos]));
 
             }

@@ -65,12 +65,11 @@ namespace IxbeMex.Helpers
                     string file_name_noext = Path.GetFileNameWithoutExtension(file);
                     string file_path_source = Path.GetDirectoryName(file);
 
-                    string parent_original = Path.GetDirectoryName(full_target_path);
                     string file_path_source_noext = Path.Combine(file_path_source, file_name_noext);
-                    string file_path_source_patch = Path.Combine(file_path_source_noext + localization.ExPatch);
+                    string file_path_source_patch = file_path_source_noext + localization.ExPatch;
 
-                    string file_path_dest_noext = Path.Combine(parent_original, file_name_noext);
-                    string file_path_dest = Path.Combine(file_path_dest_noext + localization.ExPatch);
+                    string file_path_dest_noext = Path.Combine(target_directory, file_name_noext);
+                    string file_path_dest = file_path_dest_noext + localization.ExPatch;
 
                     if (!Directory.Exists(target_directory))
                     {
