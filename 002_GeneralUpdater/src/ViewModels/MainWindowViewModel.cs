@@ -55,11 +55,9 @@ public partial class MainWindowViewModel : ViewModelBase
                         {
                             
                             double progressPercentage = ((double)receivedBytes / totalBytes) * 100;
-                           
-                                // Zaokrouhlení na jedno desetinné místo
-                                double progressPercentageRounded = Math.Round(progressPercentage, 1);
 
-                            ProgressPercent = progressPercentageRounded;
+                            // Zaokrouhlení na jedno desetinné místo
+                            ProgressPercent = Math.Round(progressPercentage, 1);
                         }
                     }
                 }
@@ -88,7 +86,7 @@ public partial class MainWindowViewModel : ViewModelBase
     private readonly bool ReadVersionFromAssembly       = true;
     private readonly  string versionFile                 = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "version.json");
 
-    [ObservableProperty]private string _UpdaterVersion = CURRENT_TYPE.ToString();
+    [ObservableProperty]private string _ApplicationName = CURRENT_TYPE.ToString();
     
     /// <summary>
     /// Základní adresa aktualizačního serveru; proměnná prostředí GENERALUPDATER_SERVER ji může změnit.
@@ -165,7 +163,7 @@ public partial class MainWindowViewModel : ViewModelBase
             var ver = GetFileVersionFromExternalAssembly(managerPath);
             if (ver != null)
             {
-                CurrentVersion = ver!;
+                CurrentVersion = ver;
             }
             else
             {
@@ -205,7 +203,7 @@ public partial class MainWindowViewModel : ViewModelBase
         }
     }
 
-    private void StartProccess()
+    private void StartProcess()
     {
         using (var process = new Process())
         {
@@ -241,7 +239,7 @@ public partial class MainWindowViewModel : ViewModelBase
                 ZipFile.ExtractToDirectory(localPathUpdate,  AppDomain.CurrentDomain.BaseDirectory, true);
             }
             File.WriteAllText(versionFile, JsonSerializer.Serialize(NewVersion));
-            StartProccess();
+            StartProcess();
             if (Application.Current?.ApplicationLifetime is IClassicDesktopStyleApplicationLifetime lifetime)
             {
                 lifetime.Shutdown();

@@ -1,7 +1,5 @@
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
-using Avalonia.Media;
-using System.Runtime.CompilerServices;
 
 namespace GeneralUpdater.Views
 {
