@@ -1,4 +1,3 @@
-using IxbeMex.Enums;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -102,13 +101,13 @@ namespace IxbeMex.Helpers
             int ind = -1;
             if (isLinuxSep)
             {
-                int lastestSlash = dir.LastIndexOf("/");
-                if (lastestSlash > ind) ind = lastestSlash;
+                int lastSlash = dir.LastIndexOf("/");
+                if (lastSlash > ind) ind = lastSlash;
             }
             if (isWinSep)
             {
-                int lastestSlash = dir.LastIndexOf("\\");
-                if (lastestSlash > ind) ind = lastestSlash;
+                int lastSlash = dir.LastIndexOf("\\");
+                if (lastSlash > ind) ind = lastSlash;
             }
 
             // The path already ends with a separator, so it is left unchanged.

@@ -76,16 +76,16 @@ namespace IxbeMex.Helpers
                         Directory.CreateDirectory(target_directory);
                     }
 
-                    FileInfo lenght_of_file = new FileInfo(file);
+                    FileInfo file_info = new FileInfo(file);
 
-                    if (lenght_of_file.Length > localization.PatchLimit * 1024 * 1024)
+                    if (file_info.Length > localization.PatchLimit * 1024 * 1024)
                     {
                         FilePatcher make_patch = new FilePatcher();
                         var result = await make_patch.MakePatchAsync(file, file_path_source_noext, file_path_source_patch);
 
                         progress.Report((true, $"Připravuji soubor pro patching: {relative_dirs_to_game}{file_name_noext}", 55));
 
-                        if (result.Item1 && File.Exists(file_path_source_patch))
+                        if (result.success && File.Exists(file_path_source_patch))
                         {
                             File.Move(file_path_source_patch, file_path_dest, true);
                             string md5Orig = Functions.MD5Calculator(file);
@@ -104,7 +104,7 @@ namespace IxbeMex.Helpers
                         }
                         else
                         {
-                            return (false, result.Item2);
+                            return (false, result.message);
                         }
                     }
                     else
